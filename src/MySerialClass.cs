@@ -77,7 +77,6 @@ namespace soldalix
         //发送数据
         public static void Serial_SendData(string SendString)
         {
-            string String;
             byte[] a;
             int i, buffer = 0;
             if (SP.IsOpen == false)
@@ -85,14 +84,13 @@ namespace soldalix
                 if (OpenPort() == false) return;//打开串口
             }
 
-            String = SendString;
             // C#字符串转字符数组算法，使发送数据格式正确
             a = new byte[SendString.Length / 2 + 2];
             // Starting at 1 leaves the first byte out of the checksum. For "AA0102", 0x01 + 0x02 =
             // 3, so "03A5" is appended.
-            for (i = 1; i < String.Length / 2; i++)
+            for (i = 1; i < SendString.Length / 2; i++)
             {
-                a[i] = (System.Convert.ToByte(String.Substring(i * 2, 2), 16));
+                a[i] = (System.Convert.ToByte(SendString.Substring(i * 2, 2), 16));
                 buffer = buffer + a[i];
             }
             // The checksum is the low byte of the sum as two hex digits, followed by the end
@@ -110,7 +108,6 @@ namespace soldalix
         //接收返回信息
         public static bool Serial_ReadData()
         {
-            int number = 0;
             byte[] data=new byte[3];//接收数据数组
           
 
@@ -122,7 +119,7 @@ namespace soldalix
             {
                 try
                 {
-                    number = SP.Read(data, 0, 1);
+                    SP.Read(data, 0, 1);
                     if (data[0]==0x06)
                     {
                         return true;
