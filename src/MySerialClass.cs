@@ -78,7 +78,7 @@ namespace soldalix
         public static void Serial_SendData(string SendString)
         {
             byte[] a;
-            int i, buffer = 0;
+            int i, sum = 0;
             if (SP.IsOpen == false)
             {
                 if (OpenPort() == false) return;//打开串口
@@ -91,11 +91,11 @@ namespace soldalix
             for (i = 1; i < SendString.Length / 2; i++)
             {
                 a[i] = (System.Convert.ToByte(SendString.Substring(i * 2, 2), 16));
-                buffer = buffer + a[i];
+                sum = sum + a[i];
             }
             // The checksum is the low byte of the sum as two hex digits, followed by the end
             // marker A5.
-            SendString = SendString + (buffer % 256).ToString("x2")+"A5";
+            SendString = SendString + (sum % 256).ToString("x2")+"A5";
 
             for (i = 0; i < SendString.Length / 2; i++)
             {
